@@ -1,0 +1,129 @@
+using System;
+using System.Collections.Generic;
+using System.Net;
+using System.IO;
+using System.Linq;
+using System.Net.NetworkInformation;
+using System.Net.Sockets;
+using System.Configuration;
+
+namespace LocalNetworkInfo {
+	internal class Program {
+		private static void Main(string[] args) {
+			List<IPAddress> assignedIp = new List<IPAddress>();
+			List<IPAddress> fromIp = new List<IPAddress>();
+			List<IPAddress> toIp = new List<IPAddress>();
+			List<IPAddress> suggestedIp = new List<IPAddress>();
+
+			GetExcludeIpRange(ref fromIp,ref toIp);
+
+			NetworkInterface[] adapters = NetworkInterface.GetAllNetworkInterfaces();
+			for (int i = 0;i < adapters.Length;i++) {
+				NetworkInterface networkInterface = adapters[i];
+				Console.WriteLine(networkInterface.Name);
+
+				Console.WriteLine("  Operational Status ............ : {0}",networkInterface.OperationalStatus.ToString());
+				Console.WriteLine("  MAC ........................... : {0}",networkInterface.GetPhysicalAddress());
+				foreach (GatewayIPAddressInformation gatewayAddress in networkInterface.GetIPProperties().GatewayAddresses) {
+					Console.WriteLine("  Gateway ....................... : {0}",gatewayAddress.Address);
+				}
+				foreach (UnicastIPAddressInformation unicastInformation in networkInterface.GetIPProperties().UnicastAddresses) {
+					Console.WriteLine("  IP Addresses .................. : {0}",unicastInformation.Address);
+					Console.WriteLine("  Mask .......................... : {0}",unicastInformation.IPv4Mask);
+					// Only the IPv4 loopback text is filtered out, while other addresses, IPv6
+					// ones included, are collected.
+					if (unicastInformation.Address.ToString() != "127.0.0.1") assignedIp.Add(unicastInformation.Address);
+				}
+
+				Console.WriteLine();
+			}
+
+			Console.WriteLine();
+			Console.WriteLine("  Outside IP (WAN) ............... : {0}",GetAssignedIp());
+
+			foreach (IPAddress ipAddress in assignedIp) {
+				if (ipAddress.AddressFamily != AddressFamily.InterNetwork) continue;
+				for (int i = 0;i < fromIp.Count;i++) {
+					// Only IPv4 ranges are compared, since the address being tested is always IPv4
+					// here.
+					if (fromIp[i].AddressFamily != AddressFamily.InterNetwork || toIp[i].AddressFamily != AddressFamily.InterNetwork) continue;
+					// Both bounds are strict, so an address equal to either end of a range is not
+					// suggested.
+					if (fromIp[i].Address < ipAddress.Address && ipAddress.Address < toIp[i].Address) {
+						// Overlapping ranges can match the same address more than once, so each
+						// address is kept only once.
+						if (!suggestedIp.Contains(ipAddress)) {
+							suggestedIp.Add(ipAddress);
+						}
+					}
+				}
+			}
+
+			foreach (IPAddress ipAddress in suggestedIp) {
+				Byte[] fromIPBytes = ipAddress.GetAddressBytes();
+				// The last octet is shifted to suggest a neighbouring address: 5 becomes 15, and
+				// 20 becomes 120.
+				Console.WriteLine("  Suggested IP(s) ................ : {0}.{1}.{2}.{3}",fromIPBytes[0],fromIPBytes[1],fromIPBytes[2],fromIPBytes[3] <= 10 ? fromIPBytes[3] + 10 : fromIPBytes[3] + 100);
+			}
+			Console.WriteLine();
+			Console.WriteLine("Press any key to close this window.");
+			// This keeps the window open until a key is pressed.
+			Console.ReadKey();
+			Console.WriteLine();
+		}
+
+		private static void GetExcludeIpRange(ref List<IPAddress> fromIp,ref List<IPAddress> toIp) {
+			char[] separator = new[] { ',' };
+			char[] ipRangeSeparator = new[] { '-' };
+
+			String excludeIpRange = ConfigurationManager.AppSettings["excludeIpRange"];
+			// Doubled or trailing commas produce empty entries, which are dropped.
+			var ipRanges = excludeIpRange.Split(separator,StringSplitOptions.RemoveEmptyEntries);
+			foreach (var range in ipRanges) {
+				var exractedRange = range.Split(ipRangeSeparator);
+				// An entry without exactly one dash is skipped, and so is a single address with no
+				// range.
+				if (exractedRange.Count() == 2) {
+					IPAddress addr;
+					if (IPAddress.TryParse(exractedRange[0].Trim(),out addr)) {
+						if (IPAddress.TryParse(exractedRange[1].Trim(),out addr)) {
+							// A range is added only when both ends parse, so fromIp and toIp
+							// always stay index-aligned for the loop below.
+							fromIp.Add(IPAddress.Parse(exractedRange[0].Trim()));
+							toIp.Add(IPAddress.Parse(exractedRange[1].Trim()));
+						}
+					}
+				}
+			}
+		}
+
+		private static String GetAssignedIp() {
+			try {
+				String URLString = "http://myip.example/spinneret/myip.aspx";
+
+				Uri URL = new Uri(URLString);
+				WebRequest WReq = System.Net.WebRequest.Create(URL);
+				WReq.Method = "GET";
+				WReq.ContentType = "application/x-www-form-urlencoded";
+				WReq.UseDefaultCredentials = true;
+
+				WebResponse WResp = WReq.GetResponse();
+
+				Stream respData = WResp.GetResponseStream();
+
+				StreamReader sRead = new StreamReader(respData);
+
+				String Response = sRead.ReadToEnd();
+
+				sRead.Close();
+				respData.Close();
+				WResp.Close();
+
+				return Response;
+			} catch (Exception ex) {
+				Console.WriteLine(ex.ToString());
+				return String.Empty;
+			}
+		}
+	}
+}
