@@ -1,4 +1,5 @@
 using System;
+using System.Buffers.Binary;
 using System.Collections.Generic;
 using System.Net;
 using System.IO;
@@ -49,7 +50,7 @@ namespace LocalNetworkInfo {
 					if (fromIp[i].AddressFamily != AddressFamily.InterNetwork || toIp[i].AddressFamily != AddressFamily.InterNetwork) continue;
 					// Both bounds are strict, so an address equal to either end of a range is not
 					// suggested.
-					if (fromIp[i].Address < ipAddress.Address && ipAddress.Address < toIp[i].Address) {
+					if (BinaryPrimitives.ReadUInt32BigEndian(fromIp[i].GetAddressBytes()) < BinaryPrimitives.ReadUInt32BigEndian(ipAddress.GetAddressBytes()) && BinaryPrimitives.ReadUInt32BigEndian(ipAddress.GetAddressBytes()) < BinaryPrimitives.ReadUInt32BigEndian(toIp[i].GetAddressBytes())) {
 						// Overlapping ranges can match the same address more than once, so each
 						// address is kept only once.
 						if (!suggestedIp.Contains(ipAddress)) {
