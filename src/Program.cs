@@ -62,9 +62,9 @@ namespace LocalNetworkInfo {
 
 			foreach (IPAddress ipAddress in suggestedIp) {
 				Byte[] fromIPBytes = ipAddress.GetAddressBytes();
-				// The last octet is shifted to suggest a neighbouring address: 5 becomes 15, and
-				// 20 becomes 120.
-				Console.WriteLine("  Suggested IP(s) ................ : {0}.{1}.{2}.{3}",fromIPBytes[0],fromIPBytes[1],fromIPBytes[2],fromIPBytes[3] <= 10 ? fromIPBytes[3] + 10 : fromIPBytes[3] + 100);
+				// The last octet is shifted to suggest a neighbouring address: 5 becomes 15, 20
+				// becomes 120, and 200 becomes 100, so it stays within an octet.
+				Console.WriteLine("  Suggested IP(s) ................ : {0}.{1}.{2}.{3}",fromIPBytes[0],fromIPBytes[1],fromIPBytes[2],fromIPBytes[3] <= 10 ? fromIPBytes[3] + 10 : fromIPBytes[3] <= 155 ? fromIPBytes[3] + 100 : fromIPBytes[3] - 100);
 			}
 			Console.WriteLine();
 			Console.WriteLine("Press any key to close this window.");
@@ -108,11 +108,11 @@ namespace LocalNetworkInfo {
 				WReq.ContentType = "application/x-www-form-urlencoded";
 				WReq.UseDefaultCredentials = true;
 
-				WebResponse WResp = WReq.GetResponse();
+				using WebResponse WResp = WReq.GetResponse();
 
-				Stream respData = WResp.GetResponseStream();
+				using Stream respData = WResp.GetResponseStream();
 
-				StreamReader sRead = new StreamReader(respData);
+				using StreamReader sRead = new StreamReader(respData);
 
 				String Response = sRead.ReadToEnd();
 
