@@ -81,17 +81,17 @@ namespace LocalNetworkInfo {
 			// Doubled or trailing commas produce empty entries, which are dropped.
 			var ipRanges = excludeIpRange.Split(separator,StringSplitOptions.RemoveEmptyEntries);
 			foreach (var range in ipRanges) {
-				var exractedRange = range.Split(ipRangeSeparator);
+				var extractedRange = range.Split(ipRangeSeparator);
 				// An entry without exactly one dash is skipped, and so is a single address with no
 				// range.
-				if (exractedRange.Count() == 2) {
+				if (extractedRange.Count() == 2) {
 					IPAddress addr;
-					if (IPAddress.TryParse(exractedRange[0].Trim(),out addr)) {
-						if (IPAddress.TryParse(exractedRange[1].Trim(),out addr)) {
+					if (IPAddress.TryParse(extractedRange[0].Trim(),out addr)) {
+						if (IPAddress.TryParse(extractedRange[1].Trim(),out addr)) {
 							// A range is added only when both ends parse, so fromIp and toIp
 							// always stay index-aligned for the loop below.
-							fromIp.Add(IPAddress.Parse(exractedRange[0].Trim()));
-							toIp.Add(IPAddress.Parse(exractedRange[1].Trim()));
+							fromIp.Add(IPAddress.Parse(extractedRange[0].Trim()));
+							toIp.Add(IPAddress.Parse(extractedRange[1].Trim()));
 						}
 					}
 				}
