@@ -40,7 +40,7 @@ namespace LocalNetworkInfo {
 			}
 
 			Console.WriteLine();
-			Console.WriteLine("  Outside IP (WAN) ............... : {0}",GetAssignedIp());
+			Console.WriteLine("  Outside IP (WAN) ............... : {0}",GetOutsideIp());
 
 			foreach (IPAddress ipAddress in assignedIp) {
 				if (ipAddress.AddressFamily != AddressFamily.InterNetwork) continue;
@@ -98,7 +98,7 @@ namespace LocalNetworkInfo {
 			}
 		}
 
-		private static String GetAssignedIp() {
+		private static String GetOutsideIp() {
 			try {
 				String URLString = "http://myip.example/spinneret/myip.aspx";
 
