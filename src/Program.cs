@@ -61,10 +61,10 @@ namespace LocalNetworkInfo {
 			}
 
 			foreach (IPAddress ipAddress in suggestedIp) {
-				Byte[] fromIPBytes = ipAddress.GetAddressBytes();
+				Byte[] ipBytes = ipAddress.GetAddressBytes();
 				// The last octet is shifted to suggest a neighbouring address: 5 becomes 15, 20
 				// becomes 120, and 200 becomes 100, so it stays within an octet.
-				Console.WriteLine("  Suggested IP(s) ................ : {0}.{1}.{2}.{3}",fromIPBytes[0],fromIPBytes[1],fromIPBytes[2],fromIPBytes[3] <= 10 ? fromIPBytes[3] + 10 : fromIPBytes[3] <= 155 ? fromIPBytes[3] + 100 : fromIPBytes[3] - 100);
+				Console.WriteLine("  Suggested IP(s) ................ : {0}.{1}.{2}.{3}",ipBytes[0],ipBytes[1],ipBytes[2],ipBytes[3] <= 10 ? ipBytes[3] + 10 : ipBytes[3] <= 155 ? ipBytes[3] + 100 : ipBytes[3] - 100);
 			}
 			Console.WriteLine();
 			Console.WriteLine("Press any key to close this window.");
