@@ -23,7 +23,7 @@ namespace LocalNetworkInfo {
 				NetworkInterface networkInterface = adapters[i];
 				Console.WriteLine(networkInterface.Name);
 
-				Console.WriteLine("  Operational Status ............ : {0}",networkInterface.OperationalStatus.ToString());
+				Console.WriteLine("  Operational Status ............ : {0}",networkInterface.OperationalStatus);
 				Console.WriteLine("  MAC ........................... : {0}",networkInterface.GetPhysicalAddress());
 				foreach (GatewayIPAddressInformation gatewayAddress in networkInterface.GetIPProperties().GatewayAddresses) {
 					Console.WriteLine("  Gateway ....................... : {0}",gatewayAddress.Address);
@@ -103,7 +103,7 @@ namespace LocalNetworkInfo {
 				String URLString = "http://myip.example/spinneret/myip.aspx";
 
 				Uri URL = new Uri(URLString);
-				WebRequest WReq = System.Net.WebRequest.Create(URL);
+				WebRequest WReq = WebRequest.Create(URL);
 				WReq.Method = "GET";
 				WReq.ContentType = "application/x-www-form-urlencoded";
 				WReq.UseDefaultCredentials = true;
